@@ -2,6 +2,7 @@ using System.Text.Json;
 using DotNetCore.CAP;
 using DotNetCore.CAP.Messages;
 using Microsoft.Extensions.Options;
+using VelraTro;
 
 namespace DotNetCore.CAP
 {

@@ -114,11 +114,11 @@ namespace VelraTro.CAP
         /// 获取原始参数
         /// </summary>
         /// <typeparam name="TValue"></typeparam>
-        /// <param name="message"></param>
+        /// <param name="context"></param>
         /// <returns></returns>
-        public static TValue GetSourceParameter<TValue>(this DotNetCore.CAP.Messages.TransportMessage message)
+        public static TValue GetSourceParameter<TValue>(this ISubscribeContext context)
         {
-            if (message.Headers.TryGetValue(CapHeaders.SourceParameter, out var value) && !string.IsNullOrWhiteSpace(value))
+            if (context.Headers != null && context.Headers.TryGetValue(CapHeaders.SourceParameter, out var value) && !string.IsNullOrWhiteSpace(value))
             {
                 var options = App.GetService<IOptions<CapOptions>>();
 

@@ -19,7 +19,7 @@ namespace Newtonsoft.Json.Serialization
 
         protected override IList<JsonProperty> CreateProperties(Type type, MemberSerialization memberSerialization)
         {
-            // Read before the base call so the names go through the same camelCase resolution as
+            // Read before the base call so the names go through the same name resolution as
             // the properties they are matched against.
             IList<string> orderIgnorePropertyNames = GetOrderIgnorePropertyNames(type);
 
@@ -90,7 +90,9 @@ namespace Newtonsoft.Json.Serialization
 
         /// <summary>
         /// Name priority: a non-empty JsonProperty name first, then the DataMember name, then the
-        /// member name, always passed through the naming strategy.
+        /// member name. A specified name goes through the naming strategy as Json.NET passes it
+        /// (kept as given unless the strategy overrides specified names); the member name is
+        /// camel-cased.
         /// </summary>
         private string GetPropertyName(Type type, MemberInfo member, string name)
         {
@@ -98,23 +100,23 @@ namespace Newtonsoft.Json.Serialization
 
             if (attribute != null && !string.IsNullOrEmpty(attribute.PropertyName))
             {
-                return ResolvePropertyName(attribute.PropertyName);
+                return NamingStrategy.GetPropertyName(attribute.PropertyName, true);
             }
 
             if (!string.IsNullOrWhiteSpace(name))
             {
-                return ResolvePropertyName(name);
+                return NamingStrategy.GetPropertyName(name, true);
             }
 
             return ResolvePropertyName(member.Name);
         }
 
         /// <summary>
-        /// A DataMember name counts only when the type itself carries DataContract.
+        /// A DataMember name counts only when the type itself carries DataContract; otherwise null.
         /// </summary>
         private string GetDataMemberName(DataContractAttribute dataContractAttribute, MemberInfo member)
         {
-            string name = member.Name;
+            string name = null;
 
             if (dataContractAttribute != null)
             {

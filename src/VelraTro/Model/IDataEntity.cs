@@ -1,0 +1,9 @@
+namespace VelraTro.Model
+{
+    /// <summary>
+    /// Marks a stored entity.
+    /// </summary>
+    public interface IDataEntity
+    {
+    }
+}
