@@ -38,6 +38,10 @@ namespace VelraTro.CAP.Tests
             [DataMember] public string A1 { get; set; }
         }
 
+        private class DerivedContract : Contract
+        {
+        }
+
         private static string Md5(string text) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text)));
 
         [Fact]
@@ -50,6 +54,7 @@ namespace VelraTro.CAP.Tests
             Assert.Equal(Md5("{\"at\":\"1704164645000\",\"count\":3,\"flag\":true,\"name\":\"x\"}"), first.ToMD5());
             Assert.Equal(first.ToMD5(), second.ToMD5());
             Assert.Equal(new Contract { A1 = "x", Z = "a" }.ToMD5(), new Contract { A1 = "x", Z = "b" }.ToMD5());
+            Assert.Equal(new DerivedContract { A1 = "x", Z = "a" }.ToMD5(), new DerivedContract { A1 = "x", Z = "b" }.ToMD5());
         }
 
         [Fact]

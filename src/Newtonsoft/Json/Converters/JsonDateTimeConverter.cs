@@ -23,8 +23,9 @@ namespace Newtonsoft.Json.Converters
 
             if (reader.TokenType == JsonToken.Date)
             {
+                // Zoneless date text is taken as local time, as on the date text path below.
                 var datetime = (DateTime)reader.Value!;
-                return datetime.ToLocalTime();
+                return datetime.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(datetime, DateTimeKind.Local) : datetime.ToLocalTime();
             }
 
             try

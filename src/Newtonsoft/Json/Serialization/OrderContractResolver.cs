@@ -67,7 +67,13 @@ namespace Newtonsoft.Json.Serialization
                 throw new JsonSerializationException("无法获取类型的可序列化成员列表。");
             }
 
-            DataContractAttribute dataContractAttribute = type.GetCustomAttribute<DataContractAttribute>(true);
+            // DataContract is not inherited as an attribute, so the base types are looked at too,
+            // as Json.NET does.
+            DataContractAttribute dataContractAttribute = null;
+            for (Type current = type; dataContractAttribute == null && current != null; current = current.BaseType)
+            {
+                dataContractAttribute = current.GetCustomAttribute<DataContractAttribute>(false);
+            }
 
             foreach (MemberInfo member in serializableMembers)
             {
@@ -112,7 +118,8 @@ namespace Newtonsoft.Json.Serialization
         }
 
         /// <summary>
-        /// A DataMember name counts only when the type itself carries DataContract; otherwise null.
+        /// A DataMember name counts only when the type or a base type carries DataContract; otherwise
+        /// null.
         /// </summary>
         private string GetDataMemberName(DataContractAttribute dataContractAttribute, MemberInfo member)
         {

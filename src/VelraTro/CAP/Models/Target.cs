@@ -99,10 +99,10 @@ namespace VelraTro.CAP.Models
             // separator because the index must be greater than 0.
             if (name.IndexOf('@') > 0 || name.IndexOf('＠') > 0)
             {
-                // With a trailing separator, as in "ns@", the split leaves one entry and
-                // targets[1] throws. Parts after a second '@' are dropped.
+                // With a trailing separator, as in "ns@", the name is empty. Parts after a second
+                // '@' are dropped.
                 var targets = name.Split(new[] { '@', '＠' }, StringSplitOptions.RemoveEmptyEntries);
-                return new Target(targets[0], targets[1]);
+                return new Target(targets[0], targets.Length > 1 ? targets[1] : string.Empty);
             }
 
             return new Target(string.Empty, name);
