@@ -46,8 +46,7 @@ namespace Newtonsoft.Json.Converters
 
             if (value is bool)
             {
-                var b_val = (bool)value;
-                writer.WriteValue(b_val);
+                writer.WriteValue((bool)value);
                 return;
             }
 

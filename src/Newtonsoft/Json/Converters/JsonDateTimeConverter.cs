@@ -34,13 +34,13 @@ namespace Newtonsoft.Json.Converters
                 {
                     // Integer tokens are Unix milliseconds, not DateTime ticks. For example, 0
                     // reads as 1970-01-01 UTC shown in local time.
-                    var ticks = (reader.Value != null ? (long)reader.Value : 0);
-                    return ToDateTime(ticks);
+                    var milliseconds = reader.Value != null ? (long)reader.Value : 0;
+                    return ToDateTime(milliseconds);
                 }
 
                 if (reader.TokenType == JsonToken.String)
                 {
-                    var str = (reader.Value)?.ToString() ?? string.Empty;
+                    var str = reader.Value?.ToString() ?? string.Empty;
                     if (string.IsNullOrWhiteSpace(str))
                     {
                         return SqlDateTime.MinValue.Value;
@@ -50,8 +50,8 @@ namespace Newtonsoft.Json.Converters
                     // any attempt to parse it as date text.
                     if (IsNumeric(str))
                     {
-                        var ticks = Convert.ToInt64(str);
-                        return ToDateTime(ticks);
+                        var milliseconds = Convert.ToInt64(str);
+                        return ToDateTime(milliseconds);
                     }
 
                     // Date text is parsed with the current culture, so the same text can read
@@ -74,7 +74,7 @@ namespace Newtonsoft.Json.Converters
 
         public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
         {
-            long ticks;
+            long milliseconds;
 
             if (value is DateTime)
             {
@@ -84,13 +84,13 @@ namespace Newtonsoft.Json.Converters
                 datetime = datetime < SqlDateTime.MinValue.Value ? SqlDateTime.MinValue.Value : datetime;
                 // new DateTimeOffset takes the offset from the DateTime's Kind, so an Unspecified
                 // value is treated as local time.
-                ticks = new DateTimeOffset(datetime).ToUnixTimeMilliseconds();
+                milliseconds = new DateTimeOffset(datetime).ToUnixTimeMilliseconds();
             }
             else if (value is DateTimeOffset)
             {
                 var datetimeOffset = (DateTimeOffset)value;
                 datetimeOffset = datetimeOffset.DateTime < SqlDateTime.MinValue.Value ? SqlDateTime.MinValue.Value : datetimeOffset;
-                ticks = datetimeOffset.ToUnixTimeMilliseconds();
+                milliseconds = datetimeOffset.ToUnixTimeMilliseconds();
             }
             else
             {
@@ -98,7 +98,7 @@ namespace Newtonsoft.Json.Converters
             }
 
             // Written as a string; ReadJson accepts it back through the numeric string path.
-            writer.WriteValue($"{ticks}");
+            writer.WriteValue($"{milliseconds}");
         }
 
         private bool IsNumeric(string input)
