@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using DotNetCore.CAP;
+using DotNetCore.CAP.Messages;
 using DotNetCore.CAP.Persistence;
 using DotNetCore.CAP.Transport;
 
@@ -58,9 +59,9 @@ namespace VelraTro.CAP
                     // The presence of the delay header picks scheduling, but the due time is
                     // parsed from the sent-time header. It must hold invariant-culture text, or
                     // Parse throws.
-                    if (message.Origin.Headers.ContainsKey("cap-delaytime"))
+                    if (message.Origin.Headers.ContainsKey(Headers.DelayTime))
                     {
-                        await _dispatcher.EnqueueToScheduler(message, DateTime.Parse(message.Origin.Headers["cap-senttime"], CultureInfo.InvariantCulture)).ConfigureAwait(false);
+                        await _dispatcher.EnqueueToScheduler(message, DateTime.Parse(message.Origin.Headers[Headers.SentTime], CultureInfo.InvariantCulture)).ConfigureAwait(false);
                     }
                     else
                     {
